@@ -30,9 +30,16 @@ public static class Play
     {
         // The hero reads a press in the physics step of the frame after it; a frame with no step
         // would lose it, so the press waits for a frame whose next frame has one.
-        while (Time.timeScale > 0 && Time.fixedTime + 0.02f > Time.time + 2 / 60f) Frames(1, alsoHeld);
+        while (Time.timeScale > 0 && !StepAfterNext()) Frames(1, alsoHeld);
         Frames(1, alsoHeld.Append(button).ToArray());
         Frames(1, alsoHeld);
+    }
+
+    static bool StepAfterNext()
+    {
+        double fixedTime = Time.fixedTime, next = Time.time + 1 / 60.0;
+        while (fixedTime + 0.02 <= next + 1e-9) fixedTime += 0.02;
+        return fixedTime + 0.02 <= next + 1 / 60.0 + 1e-9;
     }
 
     public static GameDataManager Data { get { return SingletonMonoBehaviour<GameDataManager>.Instance; } }
@@ -78,7 +85,7 @@ public static class Play
     public static int SkipTalk()
     {
         int presses = 0;
-        while (Events.IsPlayingEvent && presses < 400)
+        while (GameObject.Find("GameEventManager") != null && Events.IsPlayingEvent && presses < 400)
         {
             Frames(1, "Attack");
             Frames(1);

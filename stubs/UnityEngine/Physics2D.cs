@@ -66,7 +66,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        const float EPS = 1e-4f, TOUCH = 2e-3f;
+        const float EPS = 1e-4f, TOUCH = 2e-3f, FRICTION = 0.4f;
         public static Vector2 gravity = new Vector2(0, -9.81f);
         static readonly bool[,] ignored = new bool[32, 32];
         static List<(Collider2D a, Collider2D b, Vector2 normal)> touching = new List<(Collider2D, Collider2D, Vector2)>();
@@ -110,6 +110,7 @@ namespace UnityEngine
                     MoveAxis(rb, own, against, 0, move.x / n);
                     MoveAxis(rb, own, against, 1, move.y / n);
                 }
+                bool grounded = false;
                 foreach (Collider2D bc in own)
                     foreach (Collider2D s in against)
                     {
@@ -119,7 +120,14 @@ namespace UnityEngine
                         Vector2 normal = gy > gx ? new Vector2(0, Math.Sign(b.center.y - o.center.y)) : new Vector2(Math.Sign(b.center.x - o.center.x), 0);
                         if (s.OneWay && (normal.y <= 0 || rb.velocity.y > 0)) continue;
                         nowTouching.Add((bc, s, normal));
+                        grounded |= normal.y > 0;
                     }
+                // A body resting on a solid slows by the default material's friction.
+                if (grounded)
+                {
+                    float slow = FRICTION * -gravity.y * rb.gravityScale * dt;
+                    rb.velocity.x = Math.Abs(rb.velocity.x) <= slow ? 0 : rb.velocity.x - Math.Sign(rb.velocity.x) * slow;
+                }
             }
             List<(Collider2D a, Collider2D b, Vector2 normal)> before = touching;
             touching = nowTouching;
