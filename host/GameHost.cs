@@ -435,7 +435,15 @@ public static class GameHost
         GameObject window = Obj("TalkWindow", talk.transform, typeof(RectTransform));
         Obj("Text", Obj("NamePlate", window.transform, typeof(RectTransform)).transform, typeof(Text));
         Obj("Text", Obj("TalkBalloon", window.transform, typeof(RectTransform)).transform, typeof(Text));
-        talk.AddComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
+        window.SetActive(false);
+        Animator talkAnim = talk.AddComponent<Animator>();
+        talkAnim.updateMode = AnimatorUpdateMode.UnscaledTime;
+        talkAnim.AddState("TalkWindowHidden", null);
+        AnimationClip enter = Clip("TalkWindowEnter", 0.2f, false), exit = Clip("TalkWindowExit", 0.2f, false);
+        enter.SetActiveOnEnter("TalkWindow", true);
+        exit.SetActiveOnEnter("TalkWindow", false);
+        talkAnim.AddState("Enter", enter);
+        talkAnim.AddState("Exit", exit);
         talk.AddComponent<TalkManager>();
 
         GameObject appear = Obj("PlayerAppearManager", null, typeof(PlayerAppearManager));

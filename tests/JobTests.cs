@@ -80,7 +80,7 @@ public class JobTests
         NewGame(false);
         Frames(6, "Horizontal=1");
         Vector3 heroAt = Hero.transform.position;
-        Assert.Equal("魔術師の少女", GameObject.Find("TalkManager/TalkWindow/NamePlate/Text").GetComponent<Text>().text);
+        Assert.Equal("魔術師の少女", Speaker);
         Assert.True(Talk.Length > 0 && Talk.Length < "と、言うわけで……".Length);
         Assert.Equal(0f, Time.timeScale);
         Frames(1, "Attack");
@@ -92,8 +92,10 @@ public class JobTests
         Frames(4);
         Assert.StartsWith(Talk, "『コミケット89体験版』です。");
         Assert.Equal(heroAt, Hero.transform.position);
+        Assert.Contains("TalkManager/TalkWindow/TalkBalloon/Text text", Dump());
         SkipTalk();
         Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain("TalkWindow", Dump());
     }
 
     [Fact]
@@ -278,7 +280,7 @@ public class JobTests
         Press("Attack");
         Assert.True(Until(() => Events.IsPlayingEvent, 60));
         Frames(20);
-        Assert.Equal("風の妖精\"フゥ\"", GameObject.Find("TalkManager/TalkWindow/NamePlate/Text").GetComponent<Text>().text);
+        Assert.Equal("風の妖精\"フゥ\"", Speaker);
         Assert.False(Flag(GameDataManager.GameFlagType.FLAG_GET_FUU));
         SkipTalk();
         Assert.True(Flag(GameDataManager.GameFlagType.FLAG_GET_FUU));

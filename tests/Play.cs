@@ -38,8 +38,8 @@ public static class Play
     static bool StepAfterNext()
     {
         double fixedTime = Time.fixedTime, next = Time.time + 1 / 60.0;
-        while (fixedTime + 0.02 <= next + 1e-9) fixedTime += 0.02;
-        return fixedTime + 0.02 <= next + 1 / 60.0 + 1e-9;
+        while (fixedTime + 0.02 <= next + 1e-5) fixedTime += 0.02;
+        return fixedTime + 0.02 <= next + 1 / 60.0 + 1e-5;
     }
 
     public static GameDataManager Data { get { return SingletonMonoBehaviour<GameDataManager>.Instance; } }
@@ -50,7 +50,12 @@ public static class Play
     public static bool Flag(GameDataManager.GameFlagType f) { return Data.GameFlag[f]; }
 
     public static string Dump() { return string.Join("\n", Engine.Dump()); }
-    public static string Talk { get { return GameObject.Find("TalkManager/TalkWindow/TalkBalloon/Text").GetComponent<UnityEngine.UI.Text>().text; } }
+    public static string Talk { get { return TalkText("TalkBalloon"); } }
+    public static string Speaker { get { return TalkText("NamePlate"); } }
+    static string TalkText(string part)
+    {
+        return GameObject.Find("TalkManager").transform.Find("TalkWindow/" + part + "/Text").GetComponent<UnityEngine.UI.Text>().text;
+    }
 
     /// <summary>From wherever the last test left off, back to the title, then Start.</summary>
     public static void NewGame(bool skipOpening = true)

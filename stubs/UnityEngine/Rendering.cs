@@ -139,8 +139,11 @@ namespace UnityEngine
         public float length;
         public bool looping;
         internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        internal readonly List<(string path, bool active)> activations = new List<(string, bool)>();
         public AnimationClip(string name, float length, bool looping) { this.name = name; this.length = length; this.looping = looping; }
         public void AddEvent(AnimationEvent e) { events.Add(e); }
+        /// <summary>Entering the clip's state shows or hides a child object, which then stays so.</summary>
+        public void SetActiveOnEnter(string path, bool active) { activations.Add((path, active)); }
     }
 
     public struct AnimatorStateInfo
@@ -174,6 +177,8 @@ namespace UnityEngine
             current = null;
             foreach (var s in states) if (s.name == name) current = s.clip;
             stateTime = 0;
+            if (current != null)
+                foreach (var (path, active) in current.activations) transform.Find(path).gameObject.SetActive(active);
             Fire(-1, 0);
         }
 
