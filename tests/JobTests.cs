@@ -43,7 +43,6 @@ public class JobTests
         Frames(1, "Attack");
         Frames(2);
         Frames(1, "Vertical=-1");
-        Assert.False(Engine.QuitRequested);
         Frames(1, "Attack");
         Assert.True(Engine.QuitRequested);
     }

@@ -86,24 +86,34 @@ public static class Play
         return done();
     }
 
-    /// <summary>Attack completes each line, then advances, until the event is over.</summary>
-    public static int SkipTalk()
+    /// <summary>Attack completes each line, then advances, until the event is over; the lines seen.</summary>
+    public static List<string> SkipTalk()
     {
-        int presses = 0;
-        while (GameObject.Find("GameEventManager") != null && Events.IsPlayingEvent && presses < 400)
+        List<string> lines = new List<string>();
+        for (int presses = 0; presses < 400 && GameObject.Find("GameEventManager") != null && Events.IsPlayingEvent; presses++)
         {
-            Frames(1, "Attack");
+            // Only an open talk window takes the press; a slash would start otherwise.
+            Frames(1, GameObject.Find("TalkManager/TalkWindow") != null ? "Attack" : "-");
             Frames(1);
-            presses++;
+            if (GameObject.Find("TalkManager") != null && Talk.Length > 0 && (lines.Count == 0 || lines[lines.Count - 1] != Talk)) lines.Add(Talk);
         }
         Frames(1);
-        return presses;
+        return lines;
+    }
+
+    /// <summary>Starts an event as a character or box does, and pages through its talk.</summary>
+    public static List<string> PlayEvent(GameEventManager.GameEventType type)
+    {
+        Events.PlayEvent(type);
+        Frames(2);
+        return SkipTalk();
     }
 
     /// <summary>Puts the hero where a job starts: a cell of the current area.</summary>
     public static void PutHero(int col, int row, bool right = true)
     {
         Hero.ResetPlayer(new Vector3(col * GameHost.CHIP, -row * GameHost.CHIP, 0), right);
+        Hero.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         Frames(3);
     }
 
