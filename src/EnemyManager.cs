@@ -35,12 +35,6 @@ public class EnemyManager : PooledObjectManager<EnemyManager>
 
   public GameObject CreateEnemy(EnemyType eType, Vector3 position, bool dirRight, ObjectSpawner spawn)
   {
-    GameObject enemy = Create((int)(eType));
-    enemy.transform.localScale = Vector3.one;
-    EnemyObject enemyObj = enemy.GetComponent<EnemyObject>();
-    enemyObj.Create(position, dirRight);
-
-    enemyObj.SetSpawnObject(spawn);
-    return enemy;
+    return CreateSpawned((int)(eType), position, dirRight, spawn);
   }
 }

@@ -59,12 +59,6 @@ public class EventObjectManager : PooledObjectManager<EventObjectManager>
 
   public GameObject CreateActor(EventObjectType eType, Vector3 position, bool dirRight, ObjectSpawner spawn)
   {
-    GameObject actor = Create((int)(eType));
-    actor.transform.localScale = Vector3.one;
-    SpawnedObject spawnedObj = actor.GetComponent<SpawnedObject>();
-    spawnedObj.Create(position, dirRight);
-
-    spawnedObj.SetSpawnObject(spawn);
-    return actor;
+    return CreateSpawned((int)(eType), position, dirRight, spawn);
   }
 }

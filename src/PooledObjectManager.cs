@@ -49,6 +49,20 @@ public abstract class PooledObjectManager<T> : SingletonMonoBehaviour<T> where T
     return newIns;
   }
 
+  /// <summary>
+  /// Places a pooled SpawnedObject, faces it and records the spawner that owns it.
+  /// </summary>
+  protected GameObject CreateSpawned(int index, Vector3 position, bool dirRight, ObjectSpawner spawn)
+  {
+    GameObject obj = Create(index);
+    obj.transform.localScale = Vector3.one;
+    SpawnedObject spawnedObj = obj.GetComponent<SpawnedObject>();
+    spawnedObj.Create(position, dirRight);
+
+    spawnedObj.SetSpawnObject(spawn);
+    return obj;
+  }
+
   public void KillAll()
   {
     if (m_RootObject == null)

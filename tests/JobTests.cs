@@ -255,11 +255,11 @@ public class JobTests
     public void Job09_PickupsAddGoldAndLifeAndDroppedOnesVanish()
     {
         NewGame();
-        Data.Life = 3;
+        Data.Life = 5;
         PutHero(8, 15);
         Frames(70, "Horizontal=1");
         Assert.Equal(30, Data.Gold);
-        Assert.Equal(5, Data.Life);
+        Assert.Equal(6, Data.Life);
         Assert.Empty(Live<NormalItem>("ItemManager/Root_PutItemGold"));
 
         GameObject coin = SingletonMonoBehaviour<ItemManager>.Instance.CreateItem(ItemManager.ItemType.ITEM_GOLD, new Vector3(0.5f, -3.0f, 0));
@@ -380,7 +380,8 @@ public class JobTests
         NewGame();
         Data.Gold = 7;
         PutHero(20, 15);
-        Hero.Damage(6, false);
+        Hero.Damage(10, false);
+        Assert.Equal(0, Data.Life);
         Frames(2);
         Assert.False(Hero.gameObject.activeSelf);
         Assert.Equal(16, Live<GameEffectObject>("EffectManager/Root_DeadFragment").Count);
@@ -481,6 +482,7 @@ public class JobTests
         Assert.NotNull(sound.Play(SoundManager.AudioSE.AUDIO_DAMAGE));
         Frames(1);
         Assert.NotNull(sound.Play(SoundManager.AudioSE.AUDIO_JUMP));
+        Assert.True(Until(() => Dump().Contains("audio Walk"), 40, "Horizontal=1"));
         Frames(70 * 60);
         Assert.Contains("audio Stage1 (loop)", Dump());
     }

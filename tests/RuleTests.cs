@@ -87,18 +87,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void LifeStaysBetweenZeroAndMax()
-    {
-        NewGame();
-        Data.Life = 5;
-        PutHero(12, 15);
-        Frames(40, "Horizontal=1");
-        Assert.Equal(6, Data.Life);
-        Data.AddLife(-10);
-        Assert.Equal(0, Data.Life);
-    }
-
-    [Fact]
     public void AnAreaPlaysItsArrivalEventOnlyWhenItsFlagMatches()
     {
         NewGame();
