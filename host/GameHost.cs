@@ -392,7 +392,7 @@ public static class GameHost
     }
 
     /// <summary>The four areas of the stage, as the StageManager's inspector held them.</summary>
-    public static StageManager.AreaData[] Areas()
+    static StageManager.AreaData[] Areas()
     {
         return new[]
         {

@@ -328,7 +328,7 @@ public class JobTests
         NewGame();
         GoToArea(1);
         Data.Gold = 150;
-        Assert.False(Dump().Contains("MainCanvas/HaveItem/Konbu image"));
+        Assert.DoesNotContain("MainCanvas/HaveItem/Konbu image", Dump());
         PutHero(25, 19);
         Frames(3, "Vertical=1");
         Frames(3);

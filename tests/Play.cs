@@ -93,7 +93,7 @@ public static class Play
         for (int presses = 0; presses < 400 && GameObject.Find("GameEventManager") != null && Events.IsPlayingEvent; presses++)
         {
             // Only an open talk window takes the press; a slash would start otherwise.
-            Frames(1, GameObject.Find("TalkManager/TalkWindow") != null ? "Attack" : "-");
+            if (GameObject.Find("TalkManager/TalkWindow") != null) Frames(1, "Attack");
             Frames(1);
             if (GameObject.Find("TalkManager") != null && Talk.Length > 0 && (lines.Count == 0 || lines[lines.Count - 1] != Talk)) lines.Add(Talk);
         }
