@@ -385,6 +385,8 @@ public class JobTests
         Frames(2);
         Assert.False(Hero.gameObject.activeSelf);
         Assert.Equal(16, Live<GameEffectObject>("EffectManager/Root_DeadFragment").Count);
+        Frames(10);
+        Assert.All(Live<GameEffectObject>("EffectManager/Root_DeadFragment"), f => Assert.True((f.transform.position - Hero.transform.position).magnitude > 0.05f));
         Assert.DoesNotContain("audio Stage1", Dump());
         Assert.True(Until(() => Talk.StartsWith("い"), 400));
         Assert.True(Hero.gameObject.activeSelf);
