@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -223,8 +222,7 @@ namespace UnityEngine
             }
             RunStarts();
             Broadcast("Update");
-            List<Coroutine> running = coroutines;
-            foreach (Coroutine co in running.ToArray())
+            foreach (Coroutine co in coroutines.ToArray())
                 if (co.Ready && co.owner.gameObject.activeInHierarchy) co.Step();
             coroutines.RemoveAll(c => c.done);
             foreach (Animator an in animators.ToArray())
