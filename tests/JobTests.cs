@@ -223,7 +223,6 @@ public class JobTests
         Assert.Contains("audio EnemyShot", Dump());
         Assert.True(Until(() => Data.Life < 6, 200));
 
-        Hero.GetComponent<SpriteRenderer>();
         PutHero(28, 19);
         Until(() => Live<JumpingEnemy>("EnemyManager/Root_JumpPampkin").Count == 1, 10);
         JumpingEnemy pumpkin = Live<JumpingEnemy>("EnemyManager/Root_JumpPampkin")[0];
@@ -507,7 +506,6 @@ public class JobTests
         Frames(3);
         Assert.Equal(0f, slider.value);
 
-        Hero.GetComponent<SpriteRenderer>();
         GameObject smoke = SingletonMonoBehaviour<EffectManager>.Instance.CreateEffect(EffectManager.EffectType.EFFECT_SMOKE, Vector3.zero, true, true);
         Assert.Equal(-1f, smoke.transform.localScale.x);
         Frames(4);

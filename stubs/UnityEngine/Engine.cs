@@ -26,10 +26,8 @@ namespace UnityEngine
         static string currentLevel = "boot";
 
         internal static int frameCount;
-        public static int FrameCount { get { return frameCount; } }
         public static bool QuitRequested { get; internal set; }
-        public static int ErrorCount { get; private set; }
-        public static string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+        static readonly string ResourcesPath = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
         public static IReadOnlyList<string> LoadedLevels { get { return loadedLevels; } }
 
         // ---- host set-up ----
@@ -54,7 +52,6 @@ namespace UnityEngine
 
         internal static void Report(Exception e)
         {
-            ErrorCount++;
             Console.WriteLine("Exception: " + e);
         }
 

@@ -45,7 +45,6 @@ namespace UnityEngine
     public struct ContactPoint2D
     {
         public Vector2 normal { get; internal set; }
-        public Vector2 point { get; internal set; }
         public Collider2D collider { get; internal set; }
     }
 
@@ -60,7 +59,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Vector2 normal { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
     }
 
@@ -169,16 +167,15 @@ namespace UnityEngine
 
         static void SendCollision(string message, (Collider2D a, Collider2D b, Vector2 normal) t)
         {
-            Vector2 point = t.a.bounds.center;
             Engine.SendToObject(t.a.gameObject, message, new Collision2D
             {
                 collider = t.b,
-                contacts = new[] { new ContactPoint2D { normal = t.normal, point = point, collider = t.b } }
+                contacts = new[] { new ContactPoint2D { normal = t.normal, collider = t.b } }
             });
             Engine.SendToObject(t.b.gameObject, message, new Collision2D
             {
                 collider = t.a,
-                contacts = new[] { new ContactPoint2D { normal = -t.normal, point = point, collider = t.a } }
+                contacts = new[] { new ContactPoint2D { normal = -t.normal, collider = t.a } }
             });
         }
 
@@ -243,7 +240,7 @@ namespace UnityEngine
                 }
                 if (miss || enter >= best.distance) continue;
                 Vector2 normal = axis < 0 ? -direction : axis == 0 ? new Vector2(-Math.Sign(d[0]), 0) : new Vector2(0, -Math.Sign(d[1]));
-                best = new RaycastHit2D { collider = c, normal = normal, point = origin + direction * enter, distance = enter };
+                best = new RaycastHit2D { collider = c, normal = normal, distance = enter };
             }
             if (best.collider == null) best.distance = 0;
             return best;

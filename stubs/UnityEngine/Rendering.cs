@@ -27,7 +27,7 @@ namespace UnityEngine
     public class Material : Object
     {
         public Texture mainTexture { get; set; }
-        public Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
+        internal readonly Dictionary<string, Vector2> textureOffsets = new Dictionary<string, Vector2>();
         public void SetTextureOffset(string property, Vector2 offset) { textureOffsets[property] = offset; }
     }
 
@@ -125,7 +125,7 @@ namespace UnityEngine
         }
     }
 
-    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+    public enum AnimatorUpdateMode { Normal, UnscaledTime }
 
     public class AnimationEvent
     {
