@@ -51,7 +51,7 @@ public class AttackObject : MonoBehaviour
 	{
 		this.transform.position = pos;
 		this.transform.localScale = new Vector3( isTurn ? -1.0f : 1.0f, 1.0f, 1.0f );
-		MoveVec = new Vector3( isTurn ? -velocity.x : velocity.x, velocity.y, velocity.z);
+		MoveVec = isTurn ? -velocity : velocity;
 
 		this.gameObject.SetActive( true );
 		IsHit = false;

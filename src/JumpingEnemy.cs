@@ -61,6 +61,7 @@ public class JumpingEnemy : EnemyObject
 			Vector2 vec = new Vector2(distance.x < 0.0f ? -XVelocity : XVelocity, JumpVelocity);
 			IsDirectionRight = vec.x > 0.0f;
 			m_rigidbody.velocity = vec;
+			isOnTheGround = false;
 			m_animator.ResetTrigger("tLand");
 			m_animator.SetTrigger("tJump");
 		}

@@ -420,6 +420,7 @@ public class PlayerCharacter : MonoBehaviour
         {
             StopCoroutine(m_AttackCoroutine);
             m_AttackCoroutine = null;
+            m_AttackType = -1;
         }
         if (m_JumpCoroutine != null)
         {
@@ -866,7 +867,7 @@ public class PlayerCharacter : MonoBehaviour
                     m_dicInput[key] = InputCheck.INPUT_RELEASED;
                 }
                 // Counts time held or released since the last edge.
-                m_dicCount[key] += Time.fixedDeltaTime;
+                m_dicCount[key] += Time.unscaledDeltaTime;
             }
         }
         m_InputMoveState = (int)Input.GetAxisRaw("Horizontal");
@@ -894,7 +895,7 @@ public class PlayerCharacter : MonoBehaviour
 
             Walk(m_InputMoveState, tmp);
 
-            if(m_dicInput["Attack"]==InputCheck.INPUT_PRESS_NOW)
+            if(m_dicInput["Attack"]==InputCheck.INPUT_PRESS_NOW||(m_dicInput["Attack"]==InputCheck.INPUT_PRESSED && m_dicCount["Attack"] < Time.fixedDeltaTime))
             if(m_AttackCoroutine==null)
             {
                 m_AttackCoroutine = StartCoroutine(doSlash());

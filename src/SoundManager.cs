@@ -65,7 +65,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		for(int i = 0; i < (int)AudioSE.AUDIO_MAX; i++) {
 			AudioSE Id = (AudioSE)i;
 			if (AUDIO_PATH.ContainsKey(Id)) {
-				m_AudioClips.Add (Id, Resources.Load<AudioClip> (AUDIO_PATH [Id]));
+				m_AudioClips[Id] = Resources.Load<AudioClip> (AUDIO_PATH [Id]);
 			}
 			m_isPlaying[Id] = false;
 		}

@@ -233,7 +233,7 @@ public class StageManager : SingletonMonoBehaviour<StageManager>
 				{
 					// Only a change without a fade records the respawn point, for example the
 					// first load from Awake.
-					SingletonMonoBehaviour<GameDataManager>.Instance.SetRespawn(m_curStage,SingletonMonoBehaviour<PlayerAppearManager>.Instance.GetPoint(m_curStage),SingletonMonoBehaviour<GameDataManager>.Instance.Player.IsDirectionRight);
+					SingletonMonoBehaviour<GameDataManager>.Instance.SetRespawn(id,SingletonMonoBehaviour<PlayerAppearManager>.Instance.GetPoint(m_curStage),SingletonMonoBehaviour<GameDataManager>.Instance.Player.IsDirectionRight);
 				}
 			}
 			else

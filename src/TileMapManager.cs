@@ -173,6 +173,7 @@ public class TileMapManager : MonoBehaviour
         {
             Destroy(mff);
         }
+        Destroy(mapMesh);
         Destroy(MapChipContainer);
         MapChipContainer = null;
     }

@@ -192,6 +192,18 @@ public class JobTests
         Assert.NotEmpty(Live<GameEffectObject>("EffectManager"));
         Frames(40);
         Assert.Empty(Live<AttackObject>("AttackManager"));
+        // A press held on into a frame without a physics step still slashes.
+        while (StepAfterNext()) Frames(1);
+        Frames(3, "Attack");
+        Frames(1);
+        Assert.Single(Live<AttackObject>("AttackManager"));
+        Frames(40);
+        // A slash to the left keeps the vertical part of its velocity.
+        SingletonMonoBehaviour<AttackManager>.Instance.CreateAtk(AttackManager.AttackType.ATK_WIND_SLASH, Hero.transform.position, new Vector3(-3f, 1f, 0), true);
+        Transform thrown = Live<AttackObject>("AttackManager").Single().transform;
+        Vector3 from = thrown.position;
+        Frames(6);
+        Assert.True(thrown.position.x < from.x && thrown.position.y > from.y);
 
         PutHero(14, 15);
         Press("Attack");
@@ -395,6 +407,12 @@ public class JobTests
         SkipTalk();
         Assert.Contains("audio Stage1 (loop)", Dump());
         Assert.True(Flag(GameDataManager.GameFlagType.FLAG_ALREADY_DEAD));
+        // An area set without a fade is where the next death respawns.
+        Stage.SetStage(1, false);
+        Until(() => !Stage.IsChangingStage, 300);
+        Hero.Damage(10, false);
+        Assert.True(Until(() => Talk.StartsWith("ま"), 400));
+        Assert.Equal(1, Stage.CurAreaID);
     }
 
     [Fact]
@@ -483,6 +501,10 @@ public class JobTests
         Assert.NotNull(sound.Play(SoundManager.AudioSE.AUDIO_DAMAGE));
         Frames(1);
         Assert.NotNull(sound.Play(SoundManager.AudioSE.AUDIO_JUMP));
+        GameObject second = new GameObject("SecondSound", typeof(SoundManager));
+        Frames(1);
+        Assert.NotNull(second.GetComponent<SoundManager>().Play(SoundManager.AudioSE.AUDIO_SLASH));
+        Object.Destroy(second);
         Assert.True(Until(() => Dump().Contains("audio Walk"), 40, "Horizontal=1"));
         Frames(70 * 60);
         Assert.Contains("audio Stage1 (loop)", Dump());

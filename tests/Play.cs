@@ -35,7 +35,7 @@ public static class Play
         Frames(1, alsoHeld);
     }
 
-    static bool StepAfterNext()
+    public static bool StepAfterNext()
     {
         double fixedTime = Time.fixedTime, next = Time.time + 1 / 60.0;
         while (fixedTime + 0.02 <= next + 1e-5) fixedTime += 0.02;

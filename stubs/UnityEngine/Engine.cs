@@ -195,6 +195,7 @@ namespace UnityEngine
                 c.gameObject.components.Remove(c);
                 c.destroyed = true;
             }
+            else if (!(obj is Component)) obj.destroyed = true;
         }
 
         static void StopOwned(Component c)
