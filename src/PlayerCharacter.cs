@@ -137,7 +137,7 @@ public class PlayerCharacter : MonoBehaviour
 
     private float XDirectionVec { get { return IsDirectionRight ? 1.0f : -1.0f; } }
 
-    int tmp_cnt;
+    int m_updateCount;
 
     private AudioSource RollSound;
 
@@ -186,7 +186,7 @@ public class PlayerCharacter : MonoBehaviour
 
     private void Update()
     {
-        tmp_cnt++;
+        m_updateCount++;
         setPadInput();
     }
 
@@ -778,8 +778,8 @@ public class PlayerCharacter : MonoBehaviour
 				// Spawns 16 fragments: 8 directions 45 degrees apart, each at speed 0.5 and 1.0.
 				for (var i = 0; i < 4 * 2; i++) {
 					for (var j = 0; j < 2; j++) {
-						var gimick = SingletonMonoBehaviour<EffectManager>.Instance.CreateEffect(EffectManager.EffectType.EFFECT_DEAD, transform.position, false,false);
-						var ge = gimick.GetComponent<GameEffectObject> ();
+						var effect = SingletonMonoBehaviour<EffectManager>.Instance.CreateEffect(EffectManager.EffectType.EFFECT_DEAD, transform.position, false,false);
+						var ge = effect.GetComponent<GameEffectObject> ();
 						var vec = Quaternion.Euler (Vector3.forward * 45.0f * i) * Vector3.up * (j + 1) * 0.5f;
 						ge.m_Velocity = vec;
 					}
@@ -802,8 +802,7 @@ public class PlayerCharacter : MonoBehaviour
         IsOnTheGround = false;
         IsDirectionRight = isDamagedFromRight;
         m_curMovingSpeed = isDamagedFromRight ? -1.0f : 1.0f;
-        var input = new Vector2(m_curMovingSpeed, 2.0f);
-        m_rigitbody.velocity = input;
+        m_rigitbody.velocity = new Vector2(m_curMovingSpeed, 2.0f);
         yield return null;
         var startTime = Time.time;
         while (Time.time - startTime < 2.0f)
@@ -880,12 +879,12 @@ public class PlayerCharacter : MonoBehaviour
         {
             return;
         }
-        var tmp = false;
+        var isRunning = false;
         if (!IsCrouching)
         {
             if (m_dicInput["Dush"]==InputCheck.INPUT_PRESSED && SingletonMonoBehaviour<GameDataManager>.Instance.GameFlag[GameDataManager.GameFlagType.FLAG_GET_FUU])
             {
-                tmp = true;
+                isRunning = true;
             }
 
             if(m_dicInput["Jump"]==InputCheck.INPUT_PRESS_NOW||(m_dicInput["Jump"]==InputCheck.INPUT_PRESSED && m_dicCount["Jump"] < JUMP_INPUT_COUNT))
@@ -893,7 +892,7 @@ public class PlayerCharacter : MonoBehaviour
                 Jump();
             }
 
-            Walk(m_InputMoveState, tmp);
+            Walk(m_InputMoveState, isRunning);
 
             if(m_dicInput["Attack"]==InputCheck.INPUT_PRESS_NOW||(m_dicInput["Attack"]==InputCheck.INPUT_PRESSED && m_dicCount["Attack"] < Time.fixedDeltaTime))
             if(m_AttackCoroutine==null)
