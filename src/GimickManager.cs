@@ -52,18 +52,18 @@ public class GimickManager : SingletonMonoBehaviour<GimickManager>
   {
   }
 
-  public GameObject CreateItem(GimickType eType, Vector3 position, bool dirRight = false, ObjectSpawner spawn = null)
+  public GameObject CreateGimick(GimickType eType, Vector3 position, bool dirRight = false, ObjectSpawner spawn = null)
   {
     int index = (int)(eType);
     // A reused child keeps whatever state it had when it was deactivated; Create on its component
     // has to reset it.
-    GameObject item = Create(m_RootObject[index].transform, m_GimickPrefabs[index]);
-    item.transform.localScale = Vector3.one;
-    GimickObject pickUp = item.GetComponent<GimickObject>();
-    pickUp.Create(position, dirRight);
+    GameObject gimick = Create(m_RootObject[index].transform, m_GimickPrefabs[index]);
+    gimick.transform.localScale = Vector3.one;
+    GimickObject gimickObject = gimick.GetComponent<GimickObject>();
+    gimickObject.Create(position, dirRight);
 
-    pickUp.SetSpawnObject(spawn);
-    return item;
+    gimickObject.SetSpawnObject(spawn);
+    return gimick;
   }
 
   /// <summary>

@@ -16,6 +16,6 @@ public class GimickSpawner : ObjectSpawner
 	protected override void onSpawn()
 	{
 		// 宝箱を召喚する
-		spawned = SingletonMonoBehaviour<GimickManager>.Instance.CreateItem(m_GimickType, transform.position, DirRight,this);
+		spawned = SingletonMonoBehaviour<GimickManager>.Instance.CreateGimick(m_GimickType, transform.position, DirRight,this);
 	}
 }
