@@ -29,7 +29,7 @@ public class GameDataManager : SingletonMonoBehaviour<GameDataManager>
     public const int GOLD_MAX = 99999;
     public int MAX_HEART_BASE_NUM
     {
-        get { return Mathf.CeilToInt(3); }
+        get { return 3; }
     }
     public const int MAX_LIFE_MAX = 6;
     public int Gold
@@ -118,7 +118,7 @@ public class GameDataManager : SingletonMonoBehaviour<GameDataManager>
 
     public void AddGold( int num )
     {
-        Gold += Mathf.RoundToInt( num );
+        Gold += num;
     }
 
     public void ReduceHalfGold()

@@ -69,7 +69,7 @@ public class MainUIManager : SingletonMonoBehaviour<MainUIManager>
     }
     // Only six life points are drawn, two per heart: Life 5 fills hearts 0 and 1 fully and heart 2
     // to 0.5. This needs at least three gauges.
-    for (int i = 0;i < 6;i++)
+    for (int i = 0;i < GameDataManager.MAX_LIFE_MAX;i++)
     {
       int posID = i / 2;
       if (i < SingletonMonoBehaviour<GameDataManager>.Instance.Life)

@@ -178,7 +178,7 @@ public class TalkManager : SingletonMonoBehaviour<TalkManager>
           {
             soundCnt = 0;
             // 4回に一回可変ピッチでクリック鳴らす
-            AudioSource source = SoundManager.Instance.Play(SoundManager.AudioSE.AUDIO_TALK, CHARACTER_VOICE_PITCH[task.m_CharacterID]);
+            SoundManager.Instance.Play(SoundManager.AudioSE.AUDIO_TALK, CHARACTER_VOICE_PITCH[task.m_CharacterID]);
           }
 
           TalkTextUI.text = talk.Substring(0, TextCount);

@@ -96,8 +96,8 @@ public class TileMapManager : MonoBehaviour
 
 		// The mesh covers a fixed 28x17 chip window whatever the camera size; LateUpdate fills it
 		// around the camera.
-		CameraChipWidth = Mathf.FloorToInt(26) + 2;
-		CameraChipHeight = Mathf.FloorToInt(15) + 2;
+		CameraChipWidth = 26 + 2;
+		CameraChipHeight = 15 + 2;
 	
 		MapChipContainer = new GameObject("MapChipContainer");
 		MapChipContainer.transform.position = Vector3.zero;
@@ -370,7 +370,7 @@ public class TileMapManager : MonoBehaviour
             int CountV = Mathf.FloorToInt(imageV / (100 * m_ChipSize));
 
             int posU = id % CountH;
-            int posV = Mathf.FloorToInt(id / CountH);
+            int posV = id / CountH;
 
             uv[0] = new Vector2(100f * m_ChipSize * posU / imageH, 1f - 100 * m_ChipSize * (posV) / imageV);
             uv[1] = new Vector2(100f * m_ChipSize * (posU + 1) / imageH, 1f - 100 * m_ChipSize * (posV) / imageV);
