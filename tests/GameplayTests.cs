@@ -6,10 +6,10 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-public class JobTests
+public class GameplayTests
 {
     [Fact]
-    public void Job01_TitleMenuFollowsVerticalAndStarts()
+    public void TitleMenuFollowsVerticalAndStarts()
     {
         NewGame();
         Frames(2);
@@ -35,7 +35,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job01_EndQuits()
+    public void TitleEndQuits()
     {
         NewGame();
         Frames(1, "Pause");
@@ -48,7 +48,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_NewGameBuildsAreaZeroAndPlaysTheOpening()
+    public void NewGameBuildsAreaZeroAndPlaysTheOpening()
     {
         NewGame(false);
         Assert.Equal(0, Stage.CurAreaID);
@@ -74,7 +74,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_TalkWindowTypesCompletesAndAdvancesWhilePaused()
+    public void TalkWindowTypesCompletesAndAdvancesWhilePaused()
     {
         NewGame(false);
         Frames(6, "Horizontal=1");
@@ -98,7 +98,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_WalkRunJumpFacingAndFriction()
+    public void WalkRunJumpFacingAndFriction()
     {
         NewGame();
         Rigidbody2D body = Hero.GetComponent<Rigidbody2D>();
@@ -143,7 +143,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_DashOnceFuuIsFreedRollAndWallKickOnceDoIs()
+    public void DashOnceFuuIsFreedRollAndWallKickOnceDoIs()
     {
         NewGame();
         Rigidbody2D body = Hero.GetComponent<Rigidbody2D>();
@@ -179,7 +179,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_SlashComboHurtsEnemiesAndOpensBoxes()
+    public void SlashComboHurtsEnemiesAndOpensBoxes()
     {
         NewGame();
         Press("Attack");
@@ -218,7 +218,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_EnemiesAppearInViewHideOutOfItShootAndDrop()
+    public void EnemiesAppearInViewHideOutOfItShootAndDrop()
     {
         NewGame();
         GoToArea(1);
@@ -245,7 +245,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_ContactDamageKnocksBackBlinksAndCostsLife()
+    public void ContactDamageKnocksBackBlinksAndCostsLife()
     {
         NewGame();
         PutHero(22, 15);
@@ -263,7 +263,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_PickupsAddGoldAndLifeAndDroppedOnesVanish()
+    public void PickupsAddGoldAndLifeAndDroppedOnesVanish()
     {
         NewGame();
         Data.Life = 5;
@@ -282,7 +282,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_FairyBoxesPlayTheirTalkAndGrantAbilities()
+    public void FairyBoxesPlayTheirTalkAndGrantAbilities()
     {
         NewGame();
         GoToArea(1);
@@ -312,7 +312,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_TalkingCharactersShowAnIconTalkOnUpAndSetTheCheckpoint()
+    public void TalkingCharactersShowAnIconTalkOnUpAndSetTheCheckpoint()
     {
         NewGame();
         GoToArea(1);
@@ -334,7 +334,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_ShopSellsWhenTheGoldIsThere()
+    public void ShopSellsWhenTheGoldIsThere()
     {
         NewGame();
         GoToArea(1);
@@ -351,7 +351,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_AreaExitsFadeAndBuildTheNextArea()
+    public void AreaExitsFadeAndBuildTheNextArea()
     {
         NewGame();
         PutHero(43, 15);
@@ -375,7 +375,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_HazardsKillAtOnce()
+    public void HazardsKillAtOnce()
     {
         NewGame();
         GoToArea(1);
@@ -386,7 +386,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_DeathRespawnsAtTheCheckpointWithFullLifeAndHalfTheGold()
+    public void DeathRespawnsAtTheCheckpointWithFullLifeAndHalfTheGold()
     {
         NewGame();
         Data.Gold = 7;
@@ -416,7 +416,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_PauseMenuPausesContinuesAndReturnsToTheTitle()
+    public void PauseMenuPausesContinuesAndReturnsToTheTitle()
     {
         NewGame();
         Frames(2, "Pause");
@@ -443,7 +443,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job17_TheGoalPlaysTheEndingThenTheTitleReturns()
+    public void TheGoalPlaysTheEndingThenTheTitleReturns()
     {
         NewGame();
         GoToArea(1);
@@ -460,7 +460,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job18_HudFpsCameraFollowAndTilesAroundTheCamera()
+    public void HudFpsCameraFollowAndTilesAroundTheCamera()
     {
         NewGame();
         Frames(60);
@@ -492,7 +492,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job19_SoundsPlayWithinTheirLimitsAndTheMusicLoops()
+    public void SoundsPlayWithinTheirLimitsAndTheMusicLoops()
     {
         NewGame();
         SoundManager sound = SingletonMonoBehaviour<SoundManager>.Instance;
@@ -511,7 +511,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job20_SmallComponents()
+    public void SmallComponents()
     {
         NewGame();
         Assert.Equal(3.6f, GameObject.Find("ViewCamera").GetComponent<Camera>().orthographicSize, 3);
